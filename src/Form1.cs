@@ -54,7 +54,7 @@ namespace DragonHealth
 
         void saveExtraData()
         {
-            Stream file = File.OpenWrite(dir + "\\extra.dat");
+            Stream file = File.Create(dir + "\\extra.dat");
             StreamWriter write = new StreamWriter(file);
             // A single extra still at its defaults is saved as count 0, so the placeholder shown
             // when nothing else exists is not reloaded as a real extra.
@@ -321,7 +321,7 @@ namespace DragonHealth
             {
                 try
                 {
-                    Stream file = File.OpenWrite(((string[])character[i])[5]);
+                    Stream file = File.Create(((string[])character[i])[5]);
                     StreamWriter write = new StreamWriter(file);
                     write.WriteLine(((string[])character[i])[0]);
                     write.WriteLine(((string[])character[i])[1]);
