@@ -197,7 +197,7 @@ namespace DragonHealth
 
                 int nonlethal = Convert.ToInt32(getControlByName(go + "Nonlethal").Text);
 
-                if (nonlethal > 0 && currenthp > 0)
+                if (nonlethal > 0 && nonlethal <= currenthp)
                 {
                     // Blue width drops by nonlethal damage as a share of current hit points: 5
                     // against 20 gives 112 - 28 = 84.
@@ -284,9 +284,10 @@ namespace DragonHealth
                 fileTime = Convert.ToDateTime(File.GetLastWriteTimeUtc(((string[])character[i])[5]).ToString());
                 if (saveTime.CompareTo(fileTime) < 0 || forced)
                 {
+                    Stream file = null;
                     try
                     {
-                        Stream file = File.OpenRead(((string[])character[i])[5]);
+                        file = File.OpenRead(((string[])character[i])[5]);
                         StreamReader read = new StreamReader(file);
                         ((string[])character[i])[0] = read.ReadLine().Replace("\r\n", "");
                         ((string[])character[i])[1] = read.ReadLine().Replace("\r\n", "");
@@ -297,7 +298,13 @@ namespace DragonHealth
                         file.Close();
                         ((string[])character[i])[6] = File.GetLastWriteTimeUtc(((string[])character[i])[5]).ToString();
                     }
-                    catch { }
+                    catch
+                    {
+                        if (file != null)
+                        {
+                            file.Close();
+                        }
+                    }
 
                     // Runs even when the read threw, refreshing the cards from whatever the entry
                     // still holds.
