@@ -88,15 +88,15 @@ namespace DragonHealth
 
             foreach (string file in files)
             {
-                int go = -1;
+                int found = -1;
                 for (int i = 0; i < character.Count; i++)
                 {
                     if (((string[])character[i])[5] == file)
                     {
-                        go = i;
+                        found = i;
                     }
                 }
-                if (go == -1)
+                if (found == -1)
                 {
                     addCharacter(file);
                 }
@@ -104,15 +104,15 @@ namespace DragonHealth
 
             for (int i = 0; i < character.Count; i++)
             {
-                bool go = false;
+                bool found = false;
                 foreach (string file in files)
                 {
                     if (((string[])character[i])[5] == file)
                     {
-                        go = true;
+                        found = true;
                     }
                 }
-                if (!go)
+                if (!found)
                 {
                     removeCharacter(i);
                 }
@@ -144,12 +144,12 @@ namespace DragonHealth
         {
             for (int i = 0; i < character.Count + extra.Count; i++)
             {
-                string go = "p" + Convert.ToString(i);
+                string prefix = "p" + Convert.ToString(i);
                 // Empty fields become "0" so Convert.ToInt32 succeeds later. Temp is left alone
                 // because empty there means no temporary maximum.
-                getControlByName(go + "Max").Text = repairNumeric(getControlByName(go + "Max").Text);
-                getControlByName(go + "Current").Text = repairNumeric(getControlByName(go + "Current").Text);
-                getControlByName(go + "Nonlethal").Text = repairNumeric(getControlByName(go + "Nonlethal").Text);
+                getControlByName(prefix + "Max").Text = repairNumeric(getControlByName(prefix + "Max").Text);
+                getControlByName(prefix + "Current").Text = repairNumeric(getControlByName(prefix + "Current").Text);
+                getControlByName(prefix + "Nonlethal").Text = repairNumeric(getControlByName(prefix + "Nonlethal").Text);
             }
         }
 
@@ -157,59 +157,59 @@ namespace DragonHealth
         {
             for (int i = 0; i < character.Count + extra.Count; i++)
             {
-                string go = "p" + Convert.ToString(i);
+                string prefix = "p" + Convert.ToString(i);
 
-                int maxhp = Convert.ToInt32(getControlByName(go + "Max").Text);
-                if (getControlByName(go + "Temp").Text != "")
+                int maxhp = Convert.ToInt32(getControlByName(prefix + "Max").Text);
+                if (getControlByName(prefix + "Temp").Text != "")
                 {
                     // A non-empty temporary value replaces the maximum for clamping and scaling,
                     // whether it is higher or lower.
-                    maxhp = Convert.ToInt32(getControlByName(go + "Temp").Text);
+                    maxhp = Convert.ToInt32(getControlByName(prefix + "Temp").Text);
                 }
                 // Clamping comes before any ratio is taken, which keeps the green bar within 112
                 // pixels.
-                if (Convert.ToInt32(getControlByName(go + "Current").Text) > maxhp)
+                if (Convert.ToInt32(getControlByName(prefix + "Current").Text) > maxhp)
                 {
-                    getControlByName(go + "Current").Text = Convert.ToString(maxhp);
+                    getControlByName(prefix + "Current").Text = Convert.ToString(maxhp);
                 }
 
-                int currenthp = Convert.ToInt32(getControlByName(go + "Current").Text);
+                int currenthp = Convert.ToInt32(getControlByName(prefix + "Current").Text);
 
                 if (currenthp > 0)
                 {
                     // Green width is current over effective maximum, on 112 pixels: 15 of 20 gives
                     // 84. The clamp above makes maxhp at least currenthp here, so it is positive.
-                    getControlByName(go + "BarHP1").Width = (112 * currenthp) / maxhp;
-                    getControlByName(go + "BarHP2").Width = 112;
+                    getControlByName(prefix + "BarHP1").Width = (112 * currenthp) / maxhp;
+                    getControlByName(prefix + "BarHP2").Width = 112;
                 }
                 else if (currenthp >= -10)
                 {
-                    getControlByName(go + "BarHP1").Width = 0;
+                    getControlByName(prefix + "BarHP1").Width = 0;
                     // Between 0 and -10 the red bar drains in tenths: -4 gives (6 * 112) / 10 =
                     // 67, 0 gives 112 and -10 gives 0.
-                    getControlByName(go + "BarHP2").Width = ((currenthp + 10) * 112) / 10;
+                    getControlByName(prefix + "BarHP2").Width = ((currenthp + 10) * 112) / 10;
                 }
                 else
                 {
-                    getControlByName(go + "BarHP1").Width = 0;
-                    getControlByName(go + "BarHP2").Width = 0;
+                    getControlByName(prefix + "BarHP1").Width = 0;
+                    getControlByName(prefix + "BarHP2").Width = 0;
                 }
 
-                int nonlethal = Convert.ToInt32(getControlByName(go + "Nonlethal").Text);
+                int nonlethal = Convert.ToInt32(getControlByName(prefix + "Nonlethal").Text);
 
                 if (nonlethal > 0 && nonlethal <= currenthp)
                 {
                     // Blue width drops by nonlethal damage as a share of current hit points: 5
                     // against 20 gives 112 - 28 = 84.
-                    getControlByName(go + "BarNonlethal").Width = 112 - ((112 * nonlethal) / currenthp);
+                    getControlByName(prefix + "BarNonlethal").Width = 112 - ((112 * nonlethal) / currenthp);
                 }
                 else if (nonlethal > currenthp)
                 {
-                    getControlByName(go + "BarNonlethal").Width = 0;
+                    getControlByName(prefix + "BarNonlethal").Width = 0;
                 }
                 else
                 {
-                    getControlByName(go + "BarNonlethal").Width = 112;
+                    getControlByName(prefix + "BarNonlethal").Width = 112;
                 }
             }
         }
@@ -223,20 +223,20 @@ namespace DragonHealth
             int c = 0;
             for (int i = 0; i < character.Count; i++)
             {
-                string go = "p" + Convert.ToString(c);
-                ((string[])character[i])[1] = getControlByName(go + "Max").Text;
-                ((string[])character[i])[2] = getControlByName(go + "Temp").Text;
-                ((string[])character[i])[3] = getControlByName(go + "Current").Text;
-                ((string[])character[i])[4] = getControlByName(go + "Nonlethal").Text;
+                string prefix = "p" + Convert.ToString(c);
+                ((string[])character[i])[1] = getControlByName(prefix + "Max").Text;
+                ((string[])character[i])[2] = getControlByName(prefix + "Temp").Text;
+                ((string[])character[i])[3] = getControlByName(prefix + "Current").Text;
+                ((string[])character[i])[4] = getControlByName(prefix + "Nonlethal").Text;
                 c++;
             }
             for (int i = 0; i < extra.Count; i++)
             {
-                string go = "p" + Convert.ToString(c);
-                ((string[])extra[i])[0] = getControlByName(go + "Max").Text;
-                ((string[])extra[i])[1] = getControlByName(go + "Temp").Text;
-                ((string[])extra[i])[2] = getControlByName(go + "Current").Text;
-                ((string[])extra[i])[3] = getControlByName(go + "Nonlethal").Text;
+                string prefix = "p" + Convert.ToString(c);
+                ((string[])extra[i])[0] = getControlByName(prefix + "Max").Text;
+                ((string[])extra[i])[1] = getControlByName(prefix + "Temp").Text;
+                ((string[])extra[i])[2] = getControlByName(prefix + "Current").Text;
+                ((string[])extra[i])[3] = getControlByName(prefix + "Nonlethal").Text;
                 c++;
             }
         }
@@ -246,24 +246,24 @@ namespace DragonHealth
             int c = 0;
             for (int i = 0; i < character.Count; i++)
             {
-                string go = "p" + Convert.ToString(c);
-                getControlByName(go + "Name").Text = ((string[])character[i])[0];
-                getControlByName(go + "Max").Text = ((string[])character[i])[1];
-                getControlByName(go + "Temp").Text = ((string[])character[i])[2];
-                getControlByName(go + "Current").Text = ((string[])character[i])[3];
-                getControlByName(go + "Nonlethal").Text = ((string[])character[i])[4];
+                string prefix = "p" + Convert.ToString(c);
+                getControlByName(prefix + "Name").Text = ((string[])character[i])[0];
+                getControlByName(prefix + "Max").Text = ((string[])character[i])[1];
+                getControlByName(prefix + "Temp").Text = ((string[])character[i])[2];
+                getControlByName(prefix + "Current").Text = ((string[])character[i])[3];
+                getControlByName(prefix + "Nonlethal").Text = ((string[])character[i])[4];
                 setReadOnlyState(true, c);
                 c++;
             }
             for (int i = 0; i < extra.Count; i++)
             {
-                string go = "p" + Convert.ToString(c);
+                string prefix = "p" + Convert.ToString(c);
                 // Labels follow position, so removing an extra renumbers the rest.
-                getControlByName(go + "Name").Text = "Extra " + Convert.ToString(i + 1);
-                getControlByName(go + "Max").Text = ((string[])extra[i])[0];
-                getControlByName(go + "Temp").Text = ((string[])extra[i])[1];
-                getControlByName(go + "Current").Text = ((string[])extra[i])[2];
-                getControlByName(go + "Nonlethal").Text = ((string[])extra[i])[3];
+                getControlByName(prefix + "Name").Text = "Extra " + Convert.ToString(i + 1);
+                getControlByName(prefix + "Max").Text = ((string[])extra[i])[0];
+                getControlByName(prefix + "Temp").Text = ((string[])extra[i])[1];
+                getControlByName(prefix + "Current").Text = ((string[])extra[i])[2];
+                getControlByName(prefix + "Nonlethal").Text = ((string[])extra[i])[3];
                 setReadOnlyState(false, c);
                 c++;
             }
@@ -588,21 +588,21 @@ namespace DragonHealth
 
         void removeControls(int i)
         {
-            string go = "p" + Convert.ToString(i);
-            getControlByName(go + "Name").Dispose();
-            getControlByName(go + "Max").Dispose();
-            getControlByName(go + "Temp").Dispose();
-            getControlByName(go + "Current").Dispose();
-            getControlByName(go + "Nonlethal").Dispose();
-            getControlByName(go + "BarHP1").Dispose();
-            getControlByName(go + "BarHP2").Dispose();
-            getControlByName(go + "BarNonlethal").Dispose();
+            string prefix = "p" + Convert.ToString(i);
+            getControlByName(prefix + "Name").Dispose();
+            getControlByName(prefix + "Max").Dispose();
+            getControlByName(prefix + "Temp").Dispose();
+            getControlByName(prefix + "Current").Dispose();
+            getControlByName(prefix + "Nonlethal").Dispose();
+            getControlByName(prefix + "BarHP1").Dispose();
+            getControlByName(prefix + "BarHP2").Dispose();
+            getControlByName(prefix + "BarNonlethal").Dispose();
         }
 
         void setReadOnlyState(bool b, int i)
         {
-            string go = "p" + Convert.ToString(i);
-            ((TextBox)getControlByName(go + "Max")).ReadOnly = b;
+            string prefix = "p" + Convert.ToString(i);
+            ((TextBox)getControlByName(prefix + "Max")).ReadOnly = b;
         }
 
         void updateWidth()
@@ -620,31 +620,31 @@ namespace DragonHealth
             int c = 0;
             for (int i = 0; i < character.Count; i++)
             {
-                string go = "p" + Convert.ToString(c);
-                if (getControlByName(go + "Temp").Text != "")
+                string prefix = "p" + Convert.ToString(c);
+                if (getControlByName(prefix + "Temp").Text != "")
                 {
-                    getControlByName(go + "Current").Text = getControlByName(go + "Temp").Text;
+                    getControlByName(prefix + "Current").Text = getControlByName(prefix + "Temp").Text;
                 }
                 else
                 {
-                    getControlByName(go + "Current").Text = getControlByName(go + "Max").Text;
+                    getControlByName(prefix + "Current").Text = getControlByName(prefix + "Max").Text;
                 }
-                getControlByName(go + "Nonlethal").Text = "0";
+                getControlByName(prefix + "Nonlethal").Text = "0";
                 c++;
             }
 
             for (int i = 0; i < extra.Count; i++)
             {
-                string go = "p" + Convert.ToString(c);
-                if (getControlByName(go + "Temp").Text != "")
+                string prefix = "p" + Convert.ToString(c);
+                if (getControlByName(prefix + "Temp").Text != "")
                 {
-                    getControlByName(go + "Current").Text = getControlByName(go + "Temp").Text;
+                    getControlByName(prefix + "Current").Text = getControlByName(prefix + "Temp").Text;
                 }
                 else
                 {
-                    getControlByName(go + "Current").Text = getControlByName(go + "Max").Text;
+                    getControlByName(prefix + "Current").Text = getControlByName(prefix + "Max").Text;
                 }
-                getControlByName(go + "Nonlethal").Text = "0";
+                getControlByName(prefix + "Nonlethal").Text = "0";
                 c++;
             }
 
