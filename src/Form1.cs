@@ -718,11 +718,11 @@ namespace DragonHealth
             {
 
             }
-            else if (e.KeyChar == 8)
+            else if (e.KeyChar == (char)Keys.Back)
             {
 
             }
-            else if (e.KeyChar == 13)
+            else if (e.KeyChar == (char)Keys.Enter)
             {
                 // Enter moves focus away rather than reaching the box, which fires LostFocus and
                 // commits the value.
@@ -748,11 +748,11 @@ namespace DragonHealth
             {
 
             }
-            else if (e.KeyChar == 8)
+            else if (e.KeyChar == (char)Keys.Back)
             {
 
             }
-            else if (e.KeyChar == 13)
+            else if (e.KeyChar == (char)Keys.Enter)
             {
                 getControlByName("panelBack").Focus();
                 e.Handled = true;
